@@ -53,6 +53,7 @@ namespace ProcInfo.Tests
             var output = Run(self.Id.ToString());
             Assert.Equal(1, Blocks(output));
             Assert.Contains("Running for", output);
+            Assert.Equal(1, Blocks(Run(int.MaxValue.ToString(), self.Id.ToString())));
         }
 
         [Fact]
@@ -65,6 +66,7 @@ namespace ProcInfo.Tests
         public void IdAndPatternMixedShowABlockEach()
         {
             Assert.Equal(2, Blocks(Run(self.Id.ToString(), "^" + Regex.Escape(self.ProcessName) + "$")));
+            Assert.Equal(1, Blocks(Run("g++", self.Id.ToString())));
         }
     }
 }

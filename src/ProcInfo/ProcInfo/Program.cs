@@ -67,20 +67,32 @@ namespace ProcInfo
             else
             {
                 //Regex matching for process
-                foreach (var process in Process.GetProcesses())
+                try
                 {
-                    if (Regex.IsMatch(process.ProcessName, processName, RegexOptions.IgnoreCase))
+                    foreach (var process in Process.GetProcesses())
                     {
-                        ShowProcessInfo(process);
+                        if (Regex.IsMatch(process.ProcessName, processName, RegexOptions.IgnoreCase))
+                        {
+                            ShowProcessInfo(process);
+                        }
                     }
+                } catch (ArgumentException e)
+                {
+                    Console.WriteLine("!!! Error matching {0} - {1}", processName, e.Message);
                 }
             }
 
         }
         private static void ShowProcessInfo(int id)
         {
-            var process = Process.GetProcessById(id);
-            ShowProcessInfo(process);
+            try
+            {
+                var process = Process.GetProcessById(id);
+                ShowProcessInfo(process);
+            } catch (Exception e)
+            {
+                Console.WriteLine("!!! Error getting info for process {0} - {1}", id, e.Message);
+            }
         }
 
         private static void ShowProcessInfo(Process process)
