@@ -99,8 +99,7 @@ namespace ProcInfo
         {
             try
             {
-                TimeSpan time = DateTime.Now.Subtract(process.StartTime);
-                var t = time.TotalSeconds;
+                var t = DateTime.Now.Subtract(process.StartTime).TotalSeconds;
                 string scale = "seconds";
                 if (t > 60)
                 {
